@@ -1,0 +1,36 @@
+using System.Net;
+using Xunit;
+
+namespace whatslink.Tests
+{
+    /// <summary>J1, the sign-in router of default.aspx, and J3, the error page.</summary>
+    [Collection("site")]
+    public class SignInTests
+    {
+        readonly Site site;
+        public SignInTests(Site site) => this.site = site;
+
+        [Fact]
+        public void RouterSendsEachKindOfUserToHisPage()
+        {
+            long leader = site.User("router-leader", "pw1");
+            site.SubUser("router-sub", "pw2", leader, "router-leader");
+            var browser = new Browser();
+
+            Assert.Equal("/control.aspx/?user=admin&password=admin", browser.Get("?user=admin&password=admin").Location);
+            Assert.Equal("/Send.aspx/?user=router-leader&password=pw1", browser.Get("?user=router-leader&password=pw1").Location);
+            Assert.Equal("/Send.aspx", browser.Get($"?user=router-sub&password=pw2&pid={leader}").Location);
+
+            var refused = browser.Follow(browser.Get("?user=admin&password=wrong"));
+            Assert.Contains("User not Found", refused.Text("Label_Error"));
+            Assert.Contains("User not Found", browser.Follow(browser.Get($"?user=router-sub&password=pw2&pid={leader + 100}")).Text("Label_Error"));
+        }
+
+        [Fact]
+        public void ErrorPageShowsTheMessageEncoded()
+        {
+            var page = new Browser().Get("Error.aspx?error=" + WebUtility.UrlEncode("Tom & \"Jerry\" < 3"));
+            Assert.Contains("<span id=\"Label_Error\">Tom &amp; &quot;Jerry&quot; &lt; 3</span>", page.Html);
+        }
+    }
+}
