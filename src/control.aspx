@@ -129,7 +129,14 @@
                     Phone: <asp:TextBox ID="TextBox_phoneSearch" runat="server"></asp:TextBox>
                     <asp:Button ID="Button_SearcPhone" runat="server" Text="Search" OnClick="Button_SearcPhone_Click" />
                     <asp:GridView ID="GridView6" runat="server" DataSourceID="SqlDataSource10"></asp:GridView>
-                    <asp:SqlDataSource ID="SqlDataSource11" runat="server" ConnectionString="<%$ ConnectionStrings:dbomabdoConnectionString %>"></asp:SqlDataSource>
+                    <asp:SqlDataSource ID="SqlDataSource11" runat="server" ConnectionString="<%$ ConnectionStrings:dbomabdoConnectionString %>"
+                        SelectCommand="select TOP (@top) [PhonesMs].[Campaign ID],[PhonesMs].[Phones],[PhonesMs].[Message],[PhonesMs].[Sent Time],[Users].[User Name] as [Leader],[Users_under].[User Name]  FROM [PhonesMs] inner join [Users] on [PhonesMs].[User ID]= [Users].[ID] inner join  [Users_under] on [PhonesMs].[User under id] = [Users_under].[Id]  where  [Sent]=1 and [Client ID]=@clientid ORDER BY NEWID()">
+                        <%-- declared here too: Mono restores the parameters that the code sets only into a collection the markup made --%>
+                        <SelectParameters>
+                            <asp:ControlParameter Name="top" Type="Int32" ControlID="TextBox_RandomNumber" PropertyName="Text" />
+                            <asp:ControlParameter Name="clientid" ControlID="DropDownList5" PropertyName="SelectedValue" />
+                        </SelectParameters>
+                    </asp:SqlDataSource>
                     Random sample: <asp:TextBox ID="TextBox_RandomNumber" runat="server"></asp:TextBox>
                     <asp:Button ID="Button_SearcPhone0" runat="server" Text="Get" OnClick="Button_SearcPhone0_Click" />
                     <asp:GridView ID="GridView7" runat="server" AllowPaging="true" PageSize="10" OnPageIndexChanging="GridView7_PageIndexChanging" OnSelectedIndexChanging="GridView7_SelectedIndexChanging"></asp:GridView>

@@ -635,6 +635,8 @@ namespace whatslink
                 Response.AddHeader("Content-Disposition", "attachment; filename=" + fileName);
                 Response.Clear();
                 Response.WriteFile(Server.MapPath(filePath));
+                Response.Flush();
+                Response.SuppressContent = true; // Mono's End() may return and let the page render after the file
                 Response.End();
             }
         }
@@ -771,7 +773,7 @@ namespace whatslink
 
 
                 SqlDataReader dr = sqlco.ExecuteReader();
-                string filename = Server.MapPath("~\\Report\\Report ") + DropDownListC.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                string filename = Server.MapPath("~/Report/Report ") + DropDownListC.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
                 if (dr.HasRows)
                 {
                     while (dr.Read())
@@ -875,7 +877,7 @@ namespace whatslink
 
 
                 SqlDataReader dr = sqlco.ExecuteReader();
-                string filename = Server.MapPath("~\\Report\\Report ") + DropDownListC.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + "NotExist.txt";
+                string filename = Server.MapPath("~/Report/Report ") + DropDownListC.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + "NotExist.txt";
                 if (dr.HasRows)
                 {
                     while (dr.Read())
@@ -1627,21 +1629,21 @@ namespace whatslink
 
 
 
-                string filename = Server.MapPath("~\\DataSent\\DataSent ") + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                string filename = Server.MapPath("~/DataSent/DataSent ") + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
 
                 //Checks
                 if (CheckBox_GetAllCampaign.Checked && CheckBox_UserLeader.Checked)
                 {
                     CommandString = "SELECT [Phones],[Sent Time] FROM [PhonesMs] where [User ID]=@userid and [Exist]=1 and [Sent]=1";
 
-                    filename = Server.MapPath("~\\DataSent\\DataSentAll ") + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                    filename = Server.MapPath("~/DataSent/DataSentAll ") + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
                 }
                 else
                 {
                     if (CheckBox_GetAllCampaign.Checked)
                     {
                         CommandString = "SELECT [Phones],[Sent Time] FROM [PhonesMs] where [User under id]=@userunderid and [Exist]=1 and [Sent]=1";
-                        filename = Server.MapPath("~\\DataSent\\DataSentAll ") + DropDownList_Users_under.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                        filename = Server.MapPath("~/DataSent/DataSentAll ") + DropDownList_Users_under.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
 
 
                     }
@@ -1650,13 +1652,13 @@ namespace whatslink
                         if (CheckBox_UserLeader.Checked)
                         {
                             CommandString = "SELECT [Phones],[Sent Time] FROM [PhonesMs] where [User ID]=@userid and [Campaign ID]=@campaignid and [Exist]=1 and [Sent]=1";
-                            filename = Server.MapPath("~\\DataSent\\DataSentCampaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString() + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                            filename = Server.MapPath("~/DataSent/DataSentCampaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString() + DropDownList_users.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
 
                         }
                         else
                         {
                             CommandString = "SELECT [Phones],[Sent Time] FROM [PhonesMs] where [User under id]=@userunderid and [Campaign ID]=@campaignid and [Exist]=1 and [Sent]=1";
-                            filename = Server.MapPath("~\\DataSent\\DataSentCampaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString() + DropDownList_Users_under.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                            filename = Server.MapPath("~/DataSent/DataSentCampaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString() + DropDownList_Users_under.SelectedItem?.ToString() + DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
                         }
                     }
                 }
@@ -1945,7 +1947,7 @@ namespace whatslink
 
 
 
-                string filename = Server.MapPath("~\\DataNotSent\\DataNotSent Campaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString()+" "+ DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
+                string filename = Server.MapPath("~/DataNotSent/DataNotSent Campaign ") + DropDownList_Campaign_ID.SelectedItem?.ToString()+" "+ DateTime.Now.AddHours(10).ToString("dd-MM-yyyy HH.mm.ss") + ".txt";
 
 
                 SqlCommand sqlco = new SqlCommand(CommandString, conn);

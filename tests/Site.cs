@@ -109,7 +109,7 @@ namespace whatslink.Tests
         }
 
         /// <summary>Posts the page's form back: target is the control whose event runs (a button's name
-        /// is sent as clicked), fields overrides what the page holds, files are uploads (name, file name, bytes).</summary>
+        /// is sent as clicked), fields overrides what the page holds (null takes a field out, as an unchecked box), files are uploads (name, file name, bytes).</summary>
         public Page Post(Page page, string target, Dictionary<string, string> fields = null, params (string, string, byte[])[] files)
         {
             var values = Fields(page.Html);
@@ -117,7 +117,8 @@ namespace whatslink.Tests
             values["__EVENTTARGET"] = button ? "" : target;
             values["__EVENTARGUMENT"] = fields != null && fields.TryGetValue("__EVENTARGUMENT", out var argument) ? argument : "";
             if (button) values[target] = "x";
-            foreach (var (key, value) in fields ?? new()) values[key] = value;
+            foreach (var (key, value) in fields ?? new())
+                if (value == null) values.Remove(key); else values[key] = value;
             string action = WebUtility.HtmlDecode(Regex.Match(page.Html, @"<form[^>]*action=""([^""]*)""").Groups[1].Value);
             HttpContent body;
             if (files.Length == 0) body = new FormUrlEncodedContent(values);
