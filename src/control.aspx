@@ -173,6 +173,9 @@
                     </asp:SqlDataSource>
                     <asp:FormView ID="FormView1" runat="server" DataSourceID="SqlDataSource2" DataKeyNames="ID" AllowPaging="true"
                         OnPageIndexChanging="FormView1_PageIndexChanging" OnPageIndexChanged="FormView1_PageIndexChanged" OnDataBound="FormView1_DataBound">
+                        <EmptyDataTemplate>
+                            <asp:LinkButton ID="NewButton" runat="server" CommandName="New" Text="New" />
+                        </EmptyDataTemplate>
                         <ItemTemplate>
                             ID: <asp:Label ID="IDLabel" runat="server" Text='<%# Eval("ID") %>' /><br />
                             User Name: <asp:Label ID="User_NameLabel" runat="server" Text='<%# Eval("User_Name") %>' /><br />
@@ -246,6 +249,9 @@
                         UpdateCommand="UPDATE [clients] SET [Name] = @Name WHERE [Id] = @Id">
                     </asp:SqlDataSource>
                     <asp:FormView ID="FormView2" runat="server" DataSourceID="SqlDataSource3" DataKeyNames="Id" AllowPaging="true">
+                        <EmptyDataTemplate>
+                            <asp:LinkButton ID="NewButton" runat="server" CommandName="New" Text="New" />
+                        </EmptyDataTemplate>
                         <ItemTemplate>
                             Id: <asp:Label ID="IdLabel" runat="server" Text='<%# Eval("Id") %>' /><br />
                             Name: <asp:Label ID="NameLabel" runat="server" Text='<%# Eval("Name") %>' /><br />

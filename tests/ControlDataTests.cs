@@ -142,8 +142,11 @@ namespace whatslink.Tests
             browser.Post(page, "FormView2$UpdateButton", new() { ["FormView2$NameTextBox"] = "second!" });
             Assert.Equal(new[] { "first", "second!", "third" }, site.Sql("select [Name] from clients order by Id").Select(r => (string)r[0]));
 
-            browser.Post(page, "btn_DeleteAllClients");
+            page = browser.Post(page, "btn_DeleteAllClients");
             Assert.Equal(0L, site.Scalar("select count(*) from clients"));
+            page = browser.Post(page, "FormView2$NewButton");
+            browser.Post(page, "FormView2$InsertButton", new() { ["FormView2$NameTextBox"] = "again" });
+            Assert.Equal("again", site.Scalar("select [Name] from clients"));
         }
 
         [Fact]
