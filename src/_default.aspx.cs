@@ -215,8 +215,8 @@ namespace whatslink
             try
 
             {
-                Label_phon.Text = Session["phone"].ToString();
-                TextBox_message.Text = Session["message"].ToString();
+                Label_phon.Text = Session["phone"]?.ToString();
+                TextBox_message.Text = Session["message"]?.ToString();
 
 
                 string id = "", phone = "", message = "";

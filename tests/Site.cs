@@ -86,7 +86,7 @@ namespace whatslink.Tests
         public string Html, Location;
         public Uri Address;
 
-        public string Text(string id) => WebUtility.HtmlDecode(Regex.Match(Html, $@"<(\w+)[^>]*\bid=""{id}""[^>]*>(.*?)</\1>", RegexOptions.Singleline).Groups[2].Value);
+        public string Text(string id) => WebUtility.HtmlDecode(Regex.Match(Html, $@"<(\w+)[^>]*\bid=""{id}""[^>]*>(.*?)</\1>", RegexOptions.Singleline).Groups[2].Value).Trim();
         public string Value(string id) => WebUtility.HtmlDecode(Regex.Match(
             Regex.Match(Html, $@"<input[^>]*\bid=""{id}""[^>]*>").Value, @"\bvalue=""([^""]*)""").Groups[1].Value);
         public bool Has(string id) => Html.Contains($"id=\"{id}\"");
