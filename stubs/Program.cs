@@ -15,7 +15,7 @@ namespace SqlServerStub
     {
         const int PacketSize = 4096;
         const byte Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
-        const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, NVarChar = 0xE7;
+        const byte IntN = 0x26, BitN = 0x68, NVarChar = 0xE7;
         static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
         static readonly object Gate = new();
         static SqliteConnection database;
@@ -182,19 +182,15 @@ namespace SqlServerStub
             switch (type)
             {
                 case IntN:
-                case BitN:
-                case FltN:
                     {
                         int length = d[p + 1];
                         p += 2;
                         if (length == 0) return null;
-                        object value = type == FltN
-                            ? (length == 4 ? BitConverter.ToSingle(d, p) : BitConverter.ToDouble(d, p))
-                            : length switch { 1 => (long)d[p], 2 => BitConverter.ToInt16(d, p), 4 => BitConverter.ToInt32(d, p), _ => BitConverter.ToInt64(d, p) };
+                        long value = length switch { 1 => d[p], 2 => BitConverter.ToInt16(d, p), 4 => BitConverter.ToInt32(d, p), _ => BitConverter.ToInt64(d, p) };
                         p += length;
                         return value;
                     }
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF:
+                case NVarChar:
                     {
                         int max = BitConverter.ToUInt16(d, p);
                         p += 2 + 5;
@@ -218,7 +214,7 @@ namespace SqlServerStub
                             bytes.Write(d, p, n);
                             p += n;
                         }
-                        return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(bytes.ToArray()) : Encoding.Latin1.GetString(bytes.ToArray());
+                        return Encoding.Unicode.GetString(bytes.ToArray());
                     }
                 default:
                     throw new NotSupportedException($"parameter type 0x{type:X2} is not supported");
@@ -313,12 +309,10 @@ namespace SqlServerStub
             if (values.Count == 0)
                 return declared.Contains("BIT") ? new Column(name, BitN, 1)
                     : declared.Contains("INT") ? new Column(name, IntN, declared.Contains("BIGINT") ? 8 : 4)
-                    : declared.Contains("FLOAT") || declared.Contains("REAL") ? new Column(name, FltN, 8)
                     : new Column(name, NVarChar, 8000);
             if (values.All(v => v is long))
                 return declared.Contains("BIT") ? new Column(name, BitN, 1)
                     : new Column(name, IntN, declared.Contains("BIGINT") || values.Any(v => (long)v is > int.MaxValue or < int.MinValue) ? 8 : 4);
-            if (values.All(v => v is long or double)) return new Column(name, FltN, 8);
             return new Column(name, NVarChar, values.Any(v => Text(v).Length > 4000) ? 0xFFFF : 8000);
         }
 
@@ -378,10 +372,6 @@ namespace SqlServerStub
                     case BitN:
                         Byte(isNull ? 0 : 1);
                         if (!isNull) Byte((long)value != 0 ? 1 : 0);
-                        break;
-                    case FltN:
-                        Byte(isNull ? 0 : 8);
-                        if (!isNull) Bytes(BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture)));
                         break;
                     default:
                         byte[] text = isNull ? null : Encoding.Unicode.GetBytes(Text(value));
