@@ -59,7 +59,7 @@ namespace whatslink
 
                                 connection.Close();
                                 System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest(); // Causes ASP.NET to bypass all events and filtering in the HTTP pipeline chain of execution and directly execute the EndRequest event.
-                                Response.Redirect("Send.aspx", false);
+                                Response.Redirect("Send.aspx/?pid=" + pid + "&user=" + user + "&password=" + pass, false);
                             }
                             else
                             {

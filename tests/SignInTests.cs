@@ -14,16 +14,18 @@ namespace whatslink.Tests
         public void RouterSendsEachKindOfUserToHisPage()
         {
             long leader = site.User("router-leader", "pw1");
-            site.SubUser("router-sub", "pw2", leader, "router-leader");
+            site.SubUser("admin", "pw2", leader, "router-leader");
             var browser = new Browser();
 
             Assert.Equal("/control.aspx/?user=admin&password=admin", browser.Get("?user=admin&password=admin").Location);
             Assert.Equal("/Send.aspx/?user=router-leader&password=pw1", browser.Get("?user=router-leader&password=pw1").Location);
-            Assert.Equal("/Send.aspx", browser.Get($"?user=router-sub&password=pw2&pid={leader}").Location);
+            var sub = browser.Get($"?user=admin&password=pw2&pid={leader}");
+            Assert.Equal($"/Send.aspx/?pid={leader}&user=admin&password=pw2", sub.Location);
+            Assert.Equal(leader.ToString(), browser.Get(sub.Location).Value("HiddenField_pid"));
 
             var refused = browser.Follow(browser.Get("?user=admin&password=wrong"));
             Assert.Contains("User not Found", refused.Text("Label_Error"));
-            Assert.Contains("User not Found", browser.Follow(browser.Get($"?user=router-sub&password=pw2&pid={leader + 100}")).Text("Label_Error"));
+            Assert.Contains("User not Found", browser.Follow(browser.Get($"?user=admin&password=pw2&pid={leader + 100}")).Text("Label_Error"));
         }
 
         [Fact]
