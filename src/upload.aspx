@@ -11,7 +11,7 @@
         <a href="control.aspx" onclick="history.back(); return false;">Back to the control panel</a>
     </div>
     <form runat="server" enctype="multipart/form-data">
-        Phone lists (.txt): <input type="file" name="files" multiple="multiple" />
+        Phone list (.txt): <input type="file" name="files" />
         <input type="submit" value="Upload" />
     </form>
 </body>
