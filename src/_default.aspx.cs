@@ -31,7 +31,7 @@ namespace whatslink
                             string pid = Request.QueryString["pid"];
                             string id = "";
 
-                            SqlConnection connection = new SqlConnection(connectionstring);
+                            using SqlConnection connection = new SqlConnection(connectionstring);
                             if (connection.State == ConnectionState.Open)
                             {
                                 connection.Close();
@@ -59,7 +59,7 @@ namespace whatslink
 
                                 connection.Close();
                                 System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest(); // Causes ASP.NET to bypass all events and filtering in the HTTP pipeline chain of execution and directly execute the EndRequest event.
-                                Response.Redirect("Send.aspx/?pid=" + pid + "&user=" + user + "&password=" + pass, false);
+                                Response.Redirect("Send.aspx/?pid=" + Uri.EscapeDataString(pid) + "&user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(pass), false);
                             }
                             else
                             {
@@ -74,7 +74,7 @@ namespace whatslink
                         {
                             string id = "";
 
-                            SqlConnection connection = new SqlConnection(connectionstring);
+                            using SqlConnection connection = new SqlConnection(connectionstring);
                             if (connection.State == ConnectionState.Open)
                             {
                                 connection.Close();
@@ -104,11 +104,11 @@ namespace whatslink
 
                                 if (p == "1")
                                 {
-                                    Response.Redirect("control.aspx/?user=" + user + "&password=" + pass, false);
+                                    Response.Redirect("control.aspx/?user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(pass), false);
                                 }
                                 else
                                 {
-                                    Response.Redirect("Send.aspx/?user=" + user + "&password=" + pass, false);
+                                    Response.Redirect("Send.aspx/?user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(pass), false);
                                 }
 
 
@@ -147,7 +147,7 @@ namespace whatslink
         {
             try
             {
-                SqlConnection connection = new SqlConnection(connectionstring);
+                using SqlConnection connection = new SqlConnection(connectionstring);
                 if (connection.State == ConnectionState.Open)
                 {
                     connection.Close();
@@ -161,7 +161,7 @@ namespace whatslink
 
                 selectcmd.ExecuteNonQuery();
                 connection.Close();
-                string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + TextBox_message.Text;
+                string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + Uri.EscapeDataString(TextBox_message.Text);
                 Uri u = new Uri(url);
                 string id = "", phone = "", message = "";
                 if (connection.State == ConnectionState.Open)
@@ -170,9 +170,10 @@ namespace whatslink
                 }
                 connection.Open();
 
-                sql = "select top (1) [int],[Phones],[Message]  FROM [PhonesMs] where [User ID]=5 and [Sent]=0 ;";
+                sql = "select top (1) [int],[Phones],[Message]  FROM [PhonesMs] where [User ID]=@userid and [Sent]=0 ;";
                 selectcmd = new SqlCommand(sql, connection);
                 selectcmd.CommandType = CommandType.Text;
+                selectcmd.Parameters.AddWithValue("@userid", Session["id"] ?? DBNull.Value);
 
 
                 SqlDataReader result = selectcmd.ExecuteReader();
@@ -203,8 +204,9 @@ namespace whatslink
 
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                Label_phon.Text = ex.Message;
             }
         }
 
@@ -222,15 +224,16 @@ namespace whatslink
                 string id = "", phone = "", message = "";
 
 
-                SqlConnection connection = new SqlConnection(connectionstring);
+                using SqlConnection connection = new SqlConnection(connectionstring);
                 if (connection.State == ConnectionState.Open)
                 {
                     connection.Close();
                 }
                 connection.Open();
-                string sql = "select top (1) [int],[Phones],[Message]  FROM [PhonesMs] where [User ID]=5 and [Sent]=0 ;";
+                string sql = "select top (1) [int],[Phones],[Message]  FROM [PhonesMs] where [User ID]=@userid and [Sent]=0 ;";
                 SqlCommand selectcmd = new SqlCommand(sql, connection);
                 selectcmd.CommandType = CommandType.Text;
+                selectcmd.Parameters.AddWithValue("@userid", Session["id"] ?? DBNull.Value);
 
 
 
@@ -252,10 +255,10 @@ namespace whatslink
                     Label_phon.Text = phone;
                     TextBox_message.Text = message;
 
-                    string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + TextBox_message.Text;
+                    string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + Uri.EscapeDataString(TextBox_message.Text);
                     Uri u = new Uri(url);
 
-                    LinkButton1.PostBackUrl = u.AbsoluteUri;
+                    LinkButton1.OnClientClick = "window.open('" + HttpUtility.JavaScriptStringEncode(u.AbsoluteUri) + "');";
 
                 }
 
@@ -270,15 +273,16 @@ namespace whatslink
 
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
+                Label_phon.Text = ex.Message;
             }
         }
 
         protected void LinkButton1_Click(object sender, EventArgs e)
         {
 
-            SqlConnection connection = new SqlConnection(connectionstring);
+            using SqlConnection connection = new SqlConnection(connectionstring);
             if (connection.State == ConnectionState.Open)
             {
                 connection.Close();

@@ -23,6 +23,12 @@ namespace whatslink.Tests
             Assert.Equal($"/Send.aspx/?pid={leader}&user=admin&password=pw2", sub.Location);
             Assert.Equal(leader.ToString(), browser.Get(sub.Location).Value("HiddenField_pid"));
 
+            // values are encoded in the links, and the page they lead to reads them back
+            site.User("router-boss", "a&b c#", 1);
+            var boss = browser.Get("?user=router-boss&password=" + WebUtility.UrlEncode("a&b c#"));
+            Assert.Equal("/control.aspx/?user=router-boss&password=a%26b%20c%23", boss.Location);
+            Assert.True(browser.Get(boss.Location).Has("btn_send"));
+
             var refused = browser.Follow(browser.Get("?user=admin&password=wrong"));
             Assert.Contains("User not Found", refused.Text("Label_Error"));
             Assert.Contains("User not Found", browser.Follow(browser.Get($"?user=admin&password=pw2&pid={leader + 100}")).Text("Label_Error"));
