@@ -61,6 +61,7 @@ namespace whatslink
                                 connection.Close();
                                 System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest();
                                 Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", false);
+                                return;
                             }
                         }
                         else
@@ -71,6 +72,8 @@ namespace whatslink
                             return;
                         }
                         connection.Close();
+                        ViewState["userid"] = HiddenField_userid.Value;
+                        ViewState["pid"] = HiddenField_pid.Value;
                     }
                     else
                     {
@@ -120,6 +123,7 @@ namespace whatslink
                             return;
                         }
                         connection.Close();
+                        ViewState["userid"] = HiddenField_userid.Value;
                     }
                 }
                 catch (Exception ex)
@@ -130,6 +134,9 @@ namespace whatslink
             }
             if (IsPostBack)
             {
+                // the signed-in ids, as the sign-in set them, not as the posted hidden fields say
+                HiddenField_userid.Value = (string)ViewState["userid"];
+                HiddenField_pid.Value = (string)ViewState["pid"] ?? "0";
                 // get the hidden number value
                 try
                 {
@@ -359,7 +366,10 @@ namespace whatslink
                         HiddenField_message.Value = messag;
                         HiddenField_clientid.Value = clientid;
                         connection.Close();
-                        break;
+                        if (Bind(inth))
+                        {
+                            break;
+                        }
                     }
                     else
                     {
@@ -373,9 +383,13 @@ namespace whatslink
                         }
                         connection.Open();
 
-                        querystring = "update [PhonesMs] set [Bind]=0 where [Bind]=1;";
+                        querystring = "update [PhonesMs] set [Bind]=0 where [Bind]=1 and ([Campaign ID]=" + riso + ");";
                         command = new SqlCommand(querystring, connection);
                         command.CommandType = System.Data.CommandType.Text;
+                        for (int i = 0; i < camps.Length; i++)
+                        {
+                            command.Parameters.AddWithValue("@camp" + i, camps[i]);
+                        }
 
                         int cnt = command.ExecuteNonQuery();
                         if (cnt <= 0)
@@ -383,6 +397,7 @@ namespace whatslink
 
                             HiddenField1.Value = "none";
                             Label_phon.Text = "All number done";
+                            connection.Close();
                             getpriceinfo();
                             System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest();
                             return;
@@ -394,38 +409,35 @@ namespace whatslink
                 }
 
                 connection.Close();
-                Bind(inth);
                 System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Web.HttpContext.Current.ApplicationInstance.CompleteRequest();
+                Response.Redirect("Error.aspx?error=" + Uri.EscapeDataString(ex.Message), false);
             }
         
     
         }
 
-        void Bind(string inth)
+        // binds the number if it is still free; false when another sender took it first
+        bool Bind(string inth)
         {
-            try
+            // SqlConnection
+            using SqlConnection connection = new SqlConnection(connectionstring);
+            if (connection.State == System.Data.ConnectionState.Open)
             {
-                // SqlConnection
-                SqlConnection connection = new SqlConnection(connectionstring);
-                if (connection.State == System.Data.ConnectionState.Open)
-                {
-                    connection.Close();
-                }
-                connection.Open();
-
-                string querystring = "update [PhonesMs] set [Bind]=1 where [int]=@id ;";
-                SqlCommand command = new SqlCommand(querystring, connection);
-                command.CommandType = System.Data.CommandType.Text;
-                command.Parameters.AddWithValue("@id", inth ?? "");
-
-                int cnt = command.ExecuteNonQuery();
+                connection.Close();
             }
-            catch (Exception)
-            {
-            }
+            connection.Open();
+
+            string querystring = "update [PhonesMs] set [Bind]=1 where [int]=@id and [Bind]=0 ;";
+            SqlCommand command = new SqlCommand(querystring, connection);
+            command.CommandType = System.Data.CommandType.Text;
+            command.Parameters.AddWithValue("@id", inth ?? "");
+
+            int cnt = command.ExecuteNonQuery();
+            return cnt > 0;
         }
 
         void UnBind()
@@ -434,7 +446,7 @@ namespace whatslink
             {
                 string inth = HiddenField1.Value;
                 // SqlConnection
-                SqlConnection connection = new SqlConnection(connectionstring);
+                using SqlConnection connection = new SqlConnection(connectionstring);
                 if (connection.State == System.Data.ConnectionState.Open)
                 {
                     connection.Close();
@@ -570,7 +582,7 @@ namespace whatslink
             command.Parameters.AddWithValue("@userid", _userid ?? "");
             command.Parameters.AddWithValue("@underid", _pid ?? "");
             command.Parameters.AddWithValue("@exist", exist);
-            command.Parameters.AddWithValue("@senttime", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+            command.Parameters.AddWithValue("@senttime", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
             command.Parameters.AddWithValue("@id", idhm1 ?? "");
 
             int cnt = command.ExecuteNonQuery();

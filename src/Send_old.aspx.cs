@@ -19,9 +19,9 @@ namespace whatslink
         protected void Page_Load(object sender, EventArgs e)
         {
             
-            Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", false);
+            Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", true);
         }
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string[] Getnextnumber(string idhm1 , string userid , string pid , string clientid,string compidss)
         {
             string connectionstring2 = System.Configuration.ConfigurationManager.ConnectionStrings["dbomabdoConnectionString"].ToString();
@@ -31,6 +31,11 @@ namespace whatslink
             {
                 return resut;
             }
+            var session = HttpContext.Current.Session;
+            if (session["id"] == null || session["id"].ToString() != userid || (session["pid"]?.ToString() ?? "0") != pid)
+            {
+                throw new HttpException(403, "User not Found");
+            }
             SqlConnection con = new SqlConnection(connectionstring2);
             String str;
             SqlCommand cmd;
@@ -39,6 +44,8 @@ namespace whatslink
                 con.Close();
             }
             con.Open();
+            try
+            {
             int value1;
             //update to user to send
             string userid_tosend= userid;
@@ -58,7 +65,7 @@ namespace whatslink
             value1 = cmd.ExecuteNonQuery();
             con.Close();
             long sentcount = 0;
-            
+        
 
             //get all time sent count
             sentcount = 0;
@@ -85,7 +92,7 @@ namespace whatslink
                 }
 
             }
-            
+        
             con.Close();
 
             con = new SqlConnection(connectionstring2);
@@ -137,7 +144,7 @@ namespace whatslink
             con.Close();
 
 
-            
+        
             con = new SqlConnection(connectionstring2);
             if (con.State == System.Data.ConnectionState.Open)
             {
@@ -181,7 +188,7 @@ namespace whatslink
                 }
                 con.Close();
 
-                
+            
                 con = new SqlConnection(connectionstring2);
                 if (con.State == System.Data.ConnectionState.Open)
                 {
@@ -195,7 +202,7 @@ namespace whatslink
                 cmd.ExecuteNonQuery();
                 con.Close();
             }
-            
+        
             try
             {
                 //update
@@ -253,12 +260,18 @@ namespace whatslink
                 con.Close();
                 HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
-            
+        
             catch (Exception ex)
             {
+                throw;
             }
-            
+        
             return resut;
+            }
+            finally
+            {
+                con.Close();
+            }
         }
 
         protected void Timer1_Tick(object sender, EventArgs e)
@@ -278,7 +291,7 @@ namespace whatslink
             try
             {
                 //get campaign id for numbers
-                SqlConnection con = new SqlConnection(connectionstring);
+                using SqlConnection con = new SqlConnection(connectionstring);
                 if (con.State == System.Data.ConnectionState.Open)
                 {
                     con.Close();
@@ -338,7 +351,7 @@ namespace whatslink
                 string phonenu1 = "";
                 string message1 = "";
                 //choasen randon number
-                SqlConnection con = new SqlConnection(connectionstring);
+                using SqlConnection con = new SqlConnection(connectionstring);
                 if (con.State == System.Data.ConnectionState.Open)
                 {
                     con.Close();
@@ -393,6 +406,9 @@ namespace whatslink
             }
             catch(Exception ex)
             {
+                HiddenField1.Value = "none";
+                Label_phon.Text = ex.Message;
+                sendbtn.HRef = "#";
             }
         }
         private void getpriceinfo()
@@ -435,6 +451,8 @@ namespace whatslink
             {
                 return;
             }
+            HiddenField_userid.Value = Session["id"]?.ToString();
+            HiddenField_pid.Value = Session["pid"]?.ToString() ?? "0";
 
             //update to user to send
             SqlConnection con = new SqlConnection(connectionstring2);
@@ -501,7 +519,7 @@ namespace whatslink
                 con.Close();
             }
             con.Open();
-            str = "update [clients] set [Total Messages sent]=" + sentcount.ToString() + " where [Id]=@clientid ;";
+            str = "update [clients] set [Total Messages sent]=[Total Messages sent]+1 where [Id]=@clientid ;";
             cmd = new SqlCommand(str, con);
             cmd.CommandType = System.Data.CommandType.Text;
             cmd.Parameters.AddWithValue("@clientid", HiddenField_clientid.Value);
@@ -551,7 +569,7 @@ namespace whatslink
                 con.Close();
             }
             con.Open();
-            str = "update [Users] set [Messages sent]=" + sentcount.ToString() + " where [Id]=@userid_tosend ;";
+            str = "update [Users] set [Messages sent]=[Messages sent]+1 where [Id]=@userid_tosend ;";
             cmd = new SqlCommand(str, con);
             cmd.CommandType = System.Data.CommandType.Text;
             cmd.Parameters.AddWithValue("@userid_tosend", userid_tosend);
@@ -594,7 +612,7 @@ namespace whatslink
                     con.Close();
                 }
                 con.Open();
-                str = "update [Users_under] set [Messages sent]=" + sentcount.ToString() + " where [Id]=@userid ;";
+                str = "update [Users_under] set [Messages sent]=[Messages sent]+1 where [Id]=@userid ;";
                 cmd = new SqlCommand(str, con);
                 cmd.CommandType = System.Data.CommandType.Text;
                 cmd.Parameters.AddWithValue("@userid", HiddenField_userid.Value);
@@ -667,6 +685,7 @@ namespace whatslink
                         ButtonInfo.Text = String.Format("User Id: {0}\nFull Name: {1}\nMessages Count: {2}\nPrice: {3} EGP", HiddenField_userid.Value, HiddenField_ufullname.Value, sentcount, Math.Round(pricesm, 2));
                     }
                     ButtonInfo.Visible = (true);
+                    Response.Redirect(massage2);
                     return;
                 }
                 con.Close();
@@ -676,8 +695,9 @@ namespace whatslink
                 Response.Redirect(massage2);
             }
 
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
             {
+                Label_phon.Text = ex.Message;
             }
         }
 

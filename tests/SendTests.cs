@@ -1,5 +1,3 @@
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -58,10 +56,13 @@ namespace whatslink.Tests
             Assert.Equal(1L, site.Scalar("select sum([Bind]) from PhonesMs"));
 
             Campaign(1);
+            // a number another sender holds in another campaign stays his
+            site.Sql("insert into PhonesMs([Phones],[Campaign ID],[Bind]) values('20999',8,1)");
             site.Sql("update Users set [Messages sent]=10 where ID=1");
             (_, page) = Open("user=admin&password=admin");
             Assert.Equal("All number done", Shown(page));
             Assert.Contains("Messages Count: 10\nPrice: 0.35 EGP", page.Html);
+            Assert.Equal(1L, site.Scalar("select [Bind] from PhonesMs where [Campaign ID]=8"));
         }
 
         [Fact]
@@ -79,8 +80,10 @@ namespace whatslink.Tests
             page = browser.Get("Send.aspx/?user=admin&password=admin");
             Assert.Matches(@"id=""issent"" style=""display:\s*block", page.Html);
             Assert.Equal(id, page.Text("Label_number"));
-            page = browser.Post(page, "Button_yes");
+            // the send is the signed-in user's, whatever the posted hidden field says
+            page = browser.Post(page, "Button_yes", new() { ["HiddenField_userid"] = "999" });
             Assert.Equal(new object[] { 1L, 1L, 1L, 0L, 0L }, site.Sql("select [Sent],[Exist],[User ID],[User under id],[Bind] from PhonesMs where [int]=@i", ("@i", id))[0]);
+            Assert.Matches(@"^\d\d/\d\d/\d{4} \d\d:\d\d:\d\d\.\d{3}$", (string)site.Scalar("select [Sent Time] from PhonesMs where [int]=@i", ("@i", id)));
             Assert.Equal(1L, site.Scalar("select [Total Messages sent] from clients where Id=@c", ("@c", client)));
             Assert.Equal(1L, site.Scalar("select [Messages sent] from Users where ID=1"));
             Assert.Equal(first == "20100" ? "20200" : "20100", Shown(page));
@@ -123,42 +126,49 @@ namespace whatslink.Tests
             Assert.Contains("Messages Count: 1\nPrice: 0.03 EGP", page.Html);
         }
 
-        static string[] PageMethod(string page, string body)
-        {
-            using var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{Site.Port}/") };
-            var content = new StringContent(body, Encoding.UTF8);
-            content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = "utf-8" };
-            string json = http.PostAsync(page, content).Result.Content.ReadAsStringAsync().Result;
-            return System.Text.Json.JsonDocument.Parse(json).RootElement.GetProperty("d").EnumerateArray().Select(e => e.GetString()).ToArray();
-        }
+        static string[] PageMethod(Browser browser, string page, string body) => System.Text.Json.JsonDocument.Parse(browser.Json(page, body))
+            .RootElement.GetProperty("d").EnumerateArray().Select(e => e.GetString()).ToArray();
 
         [Fact]
         public void OldSenderPageMethodMarksAndGivesTheNext()
         {
-            Assert.StartsWith("/Error.aspx", new Browser().Get("Send_old.aspx").Location);
+            var old = new Browser().Get("Send_old.aspx");
+            Assert.StartsWith("/Error.aspx", old.Location);
+            Assert.False(old.Has("Label_phon"));
 
             long client = Campaign(1, "+20 600", "+20 700");
             long first = (long)site.Scalar("select min([int]) from PhonesMs");
-            var next = PageMethod("Send_old.aspx/Getnextnumber", $"{{\"idhm1\":\"{first}\",\"userid\":\"1\",\"pid\":\"0\",\"clientid\":\"{client}\",\"compidss\":\"7\"}}");
+            string call = $"{{\"idhm1\":\"{first}\",\"userid\":\"1\",\"pid\":\"0\",\"clientid\":\"{client}\",\"compidss\":\"7\"}}";
+            // only the signed-in user sends as himself
+            Assert.DoesNotContain("\"d\"", new Browser().Json("Send_old.aspx/Getnextnumber", call));
+            Assert.Equal(0L, site.Scalar("select [Sent] from PhonesMs where [int]=@i", ("@i", first)));
+            var browser = new Browser();
+            browser.Get("?user=admin&password=admin");
+            var next = PageMethod(browser, "Send_old.aspx/Getnextnumber", $"{{\"idhm1\":\"{first}\",\"userid\":\"1\",\"pid\":\"0\",\"clientid\":\"{client}\",\"compidss\":\"7\"}}");
             Assert.Equal(new[] { (first + 1).ToString(), "20700", "Hello there", "https://api.whatsapp.com/send/?phone=20700&text=1 Hello%20there", client.ToString() }, next);
             Assert.Equal(new object[] { 1L, 1L }, site.Sql("select [Sent],[User ID] from PhonesMs where [int]=@i", ("@i", first))[0]);
             Assert.Equal(1L, site.Scalar("select [Total Messages sent] from clients where Id=@c", ("@c", client)));
             Assert.Equal(1L, site.Scalar("select [Messages sent] from Users where ID=1"));
 
-            var done = PageMethod("Send_old.aspx/Getnextnumber", $"{{\"idhm1\":\"{first + 1}\",\"userid\":\"1\",\"pid\":\"0\",\"clientid\":\"{client}\",\"compidss\":\"7\"}}");
+            var done = PageMethod(browser, "Send_old.aspx/Getnextnumber", $"{{\"idhm1\":\"{first + 1}\",\"userid\":\"1\",\"pid\":\"0\",\"clientid\":\"{client}\",\"compidss\":\"7\"}}");
             Assert.Equal(new[] { "none", "All number done", "none", "#", "0" }, done);
-            Assert.Equal(new[] { "1", "2", "3" }, PageMethod("default.aspx/Getnextnumber", "{}"));
+            Assert.Equal(new[] { "1", "2", "3" }, PageMethod(browser, "default.aspx/Getnextnumber", "{}"));
         }
 
         [Fact]
-        public void DefaultPagesOlderSenderShowsAndMarksUserFivesPhones()
+        public void DefaultPagesOlderSenderShowsAndMarksTheSignedInUsersPhones()
         {
-            site.Sql("delete from PhonesMs; insert into PhonesMs([Phones],[User ID],[Sent],[Message],[Campaign ID]) values('+20800',5,0,'m1',1),('+20900',5,0,'m2',1),('+20950',5,0,'m3',1),('+20999',6,0,'m4',1)");
+            long leader = site.User("older" + Guid.NewGuid().ToString("N").Substring(0, 6), "pw");
+            string name = (string)site.Scalar("select [User Name] from Users where ID=@l", ("@l", leader));
+            site.Sql("delete from PhonesMs; insert into PhonesMs([Phones],[User ID],[Sent],[Message],[Campaign ID]) values('+20700',5,0,'m0',1),('+20800',@l,0,'m1',1),('+20900',@l,0,'m2 & more #x',1),('+20950',@l,0,'m3',1),('+20999',6,0,'m4',1)", ("@l", leader));
             var browser = new Browser();
-            var page = browser.Get("default.aspx");
+            var page = browser.Get($"?user={name}&password=pw");
             page = browser.Post(page, "Timer1");
             Assert.Equal("20800", page.Text("Label_phon"));
             Assert.Equal("m1", page.Text("TextBox_message"));
+            // the link opens from the browser, and the click posts back to mark the phone
+            Assert.Contains("window.open(", page.Html);
+            Assert.Matches(@"__doPostBack\((&#39;|')LinkButton1", Regex.Match(page.Html, @"<a[^>]*id=""LinkButton1""[^>]*>").Value);
             page = browser.Post(page, "LinkButton1");
             Assert.Equal(1L, site.Scalar("select [Sent] from PhonesMs where [Phones]='+20800'"));
 
@@ -166,9 +176,9 @@ namespace whatslink.Tests
             Assert.Equal("20900", page.Text("Label_phon"));
             var sent = browser.Post(page, "Button1");
             // Mono indents a text area's content inside an UpdatePanel, so the message comes back after a tab
-            Assert.Matches(@"^https://api\.whatsapp\.com/send/\?phone=20900&text=(%09)?m2$", sent.Location);
+            Assert.Matches(@"^https://api\.whatsapp\.com/send/\?phone=20900&text=(%09)?m2%20%26%20more%20%23x$", sent.Location);
             Assert.Equal(1L, site.Scalar("select [Sent] from PhonesMs where [Phones]='+20900'"));
-            Assert.Equal(0L, site.Scalar("select sum([Sent]) from PhonesMs where [Phones] in ('+20950','+20999')"));
+            Assert.Equal(0L, site.Scalar("select sum([Sent]) from PhonesMs where [Phones] in ('+20700','+20950','+20999')"));
         }
     }
 }

@@ -101,6 +101,10 @@ namespace whatslink.Tests
 
         public Page Get(string path) => Answer(http.GetAsync(path).Result);
 
+        /// <summary>Calls a page method (JSON in, JSON out) with this browser's cookies.</summary>
+        public string Json(string path, string body) =>
+            http.PostAsync(path, new StringContent(body, System.Text.Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+
         /// <summary>Follows redirects on this site from a page, and returns the page it ends on.</summary>
         public Page Follow(Page page)
         {
