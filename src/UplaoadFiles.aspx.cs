@@ -14,7 +14,7 @@ namespace whatslink
             try
             {
                 string userid = "";
-                SqlConnection connection = new SqlConnection(connectionstring);
+                using SqlConnection connection = new SqlConnection(connectionstring);
                 if (connection.State == System.Data.ConnectionState.Open)
                 {
                     connection.Close();
@@ -105,7 +105,12 @@ namespace whatslink
                 {
                     ext = System.IO.Path.GetExtension(filename);
                 }
-                string filarname = "HM" + DateTime.Now.ToString("yyyMMddhhmmss");
+                if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".webp", ".mp4", ".3gp", ".mov", ".pdf", ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".txt", ".csv", ".zip" }.Contains(ext.ToLowerInvariant()))
+                {
+                    Page.ClientScript.RegisterStartupScript(this.GetType(), "CallMyFunction", "alert('File not support');", true);
+                    return;
+                }
+                string filarname = "HM" + DateTime.Now.ToString("yyyMMddHHmmssfff");
 
                 string filepath = Server.MapPath("~/uploadFiles/") + filarname + ext;
                 file.SaveAs(filepath);
@@ -129,7 +134,7 @@ namespace whatslink
                 try
                 {
                     // SqlConnection
-                    SqlConnection connection = new SqlConnection(connectionstring);
+                    using SqlConnection connection = new SqlConnection(connectionstring);
                     if (connection.State == System.Data.ConnectionState.Open)
                     {
                         connection.Close();
@@ -146,8 +151,10 @@ namespace whatslink
                     command.ExecuteNonQuery();
                     connection.Close();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Response.Redirect("Error.aspx?error=" + Uri.EscapeDataString(ex.Message), false);
+                    return;
                 }
             }
         }

@@ -14,13 +14,12 @@ namespace whatslink
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            if (!IsPostBack)
             {
 
                 try
                 {
                     string id = "";
-                    SqlConnection conn = new SqlConnection(connectionstring);
+                    using SqlConnection conn = new SqlConnection(connectionstring);
                     if (conn.State == System.Data.ConnectionState.Open)
                     {
                         conn.Close();
@@ -50,6 +49,7 @@ namespace whatslink
                             conn.Close();
                             HttpContext.Current.ApplicationInstance.CompleteRequest();
                             Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", false);
+                            return;
                         }
 
 
@@ -75,6 +75,7 @@ namespace whatslink
                 {
                     HttpContext.Current.ApplicationInstance.CompleteRequest();
                     Response.Redirect("Error.aspx?error=" + ex.Message, false);
+                    return;
                 }
             }
             foreach (string FileTagName in Request.Files)
@@ -133,7 +134,7 @@ namespace whatslink
                 try
                 {
 
-                    SqlConnection conn = new SqlConnection(connectionstring);
+                    using SqlConnection conn = new SqlConnection(connectionstring);
                     if (conn.State == System.Data.ConnectionState.Open)
                     {
                         conn.Close();
@@ -148,14 +149,16 @@ namespace whatslink
                     SqlCommand commandu = new SqlCommand(sqlu, conn);
                     commandu.CommandType = System.Data.CommandType.Text;
                     commandu.Parameters.AddWithValue("@filename", filename);
-                    commandu.Parameters.AddWithValue("@uploaded", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+                    commandu.Parameters.AddWithValue("@uploaded", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
                     commandu.Parameters.AddWithValue("@size", FileSizer);
                     commandu.ExecuteNonQuery();
 
                     conn.Close();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Response.Redirect("Error.aspx?error=" + Uri.EscapeDataString(ex.Message), false);
+                    return;
                 }
 
             }
