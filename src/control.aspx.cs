@@ -59,7 +59,7 @@ namespace whatslink
 
                                 conn.Close();
                                 HttpContext.Current.ApplicationInstance.CompleteRequest();
-                                Response.Redirect("Send.aspx/?pid=" + pid + "&user=" + user + "&password=" + password, false);
+                                Response.Redirect("Send.aspx/?pid=" + Uri.EscapeDataString(pid) + "&user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(password), false);
                                 return;
                             }
                             else
@@ -126,51 +126,49 @@ namespace whatslink
                     Response.Redirect("Error.aspx?error=" + ex2.Message, false);
 
                 }
+            }
 
 
 
-
-                try
+            try
+            {
+                SqlConnection conn = new SqlConnection(connectionstring);
+                if (conn.State == ConnectionState.Open) conn.Close();
+                conn.Open();
+                string CommandString = "SELECT TOP (1) [ID],[User Name],[Pass Word],[Login Date],[Permissions] FROM [Users] where [User Name]=@user and [Pass Word]=@password ;";
+                SqlCommand sqlco = new SqlCommand(CommandString, conn);
+                sqlco.CommandType = CommandType.Text;
+                sqlco.Parameters.AddWithValue("@user", Session["user"]?.ToString() ?? "");
+                sqlco.Parameters.AddWithValue("@password", Session["password"]?.ToString() ?? "");
+                SqlDataReader dr = sqlco.ExecuteReader();
+                if (dr.HasRows)
                 {
-                    SqlConnection conn = new SqlConnection(connectionstring);
-                    if (conn.State == ConnectionState.Open) conn.Close();
-                    conn.Open();
-                    string CommandString = "SELECT TOP (1) [ID],[User Name],[Pass Word],[Login Date],[Permissions] FROM [Users] where [User Name]=@user and [Pass Word]=@password ;";
-                    SqlCommand sqlco = new SqlCommand(CommandString, conn);
-                    sqlco.CommandType = CommandType.Text;
-                    sqlco.Parameters.AddWithValue("@user", Session["user"]?.ToString() ?? "");
-                    sqlco.Parameters.AddWithValue("@password", Session["password"]?.ToString() ?? "");
-                    SqlDataReader dr = sqlco.ExecuteReader();
-                    if (dr.HasRows)
-                    {
-                        dr.Read();
-                        string user = dr[1].ToString();
-                        string password = dr[2].ToString();
-                        string loginPermission = dr[4].ToString();
+                    dr.Read();
+                    string user = dr[1].ToString();
+                    string password = dr[2].ToString();
+                    string loginPermission = dr[4].ToString();
 
 
-                        if (user != Session["user"].ToString() || password != Session["password"].ToString() || loginPermission != "1")
-                        {
-                            conn.Close();
-                            HttpContext.Current.ApplicationInstance.CompleteRequest();
-                            Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", false);
-                        }
-                    }
-                    else
+                    if (user != Session["user"].ToString() || password != Session["password"].ToString() || loginPermission != "1")
                     {
                         conn.Close();
                         HttpContext.Current.ApplicationInstance.CompleteRequest();
-                        Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", false);
-                        return;
+                        Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", true);
                     }
-                    conn.Close();
                 }
-                catch (Exception ex2)
+                else
                 {
+                    conn.Close();
                     HttpContext.Current.ApplicationInstance.CompleteRequest();
-                    Response.Redirect("Error.aspx?error=" + ex2.Message, false);
-
+                    Response.Redirect("Error.aspx?error=User not Found 😭😭😭😭😭", true);
+                    return;
                 }
+                conn.Close();
+            }
+            catch (Exception ex2) when (!(ex2 is System.Threading.ThreadAbortException))
+            {
+                HttpContext.Current.ApplicationInstance.CompleteRequest();
+                Response.Redirect("Error.aspx?error=" + ex2.Message, true);
 
             }
 
@@ -449,6 +447,7 @@ namespace whatslink
             int len = afterText.Length;
             string message = TextBox_message.Text;
             int cc = 0;
+            int failed = 0;
             for (int j = 0; j < len; j++)
             {
                 
@@ -456,11 +455,11 @@ namespace whatslink
                 {
 
                     string userid = "0";
-                    int comp = int.Parse(GridView2.Rows[0].Cells[4].Text);
+                    int comp = int.Parse(TextBox_from.Text);
                     string[] usersPhonelist = afterText[j].Split(',');
                     try
                     {
-                        SqlConnection conn = new SqlConnection(connectionstring);
+                        using SqlConnection conn = new SqlConnection(connectionstring);
                         if (conn.State == ConnectionState.Open) conn.Close();
                         conn.Open();
 
@@ -488,6 +487,8 @@ namespace whatslink
                     }
                     catch (Exception ex)
                     {
+                        failed++;
+                        Label_Loaded_count.Text = "Loaded Count: " + cc + ", not loaded: " + failed + " (" + ex.Message + ")";
                     }
                 }
             }
@@ -504,7 +505,7 @@ namespace whatslink
             DateTime gc = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second, DateTime.Now.Millisecond, cc);
 
             
-            TextBox_message0.Text += "now dat :" + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.ms") + Environment.NewLine ;
+            TextBox_message0.Text += "now dat :" + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss.fff") + Environment.NewLine ;
 
 
             TextBox_message0.Text += "calender date :" + gc.ToString() + Environment.NewLine;
@@ -513,9 +514,9 @@ namespace whatslink
             {
                 HijriCalendar sc = new HijriCalendar();
 
-                DateTime hc = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second, DateTime.Now.Millisecond, sc);
+                DateTime hc = DateTime.Now;
 
-                TextBox_message0.Text += "Hijricalender date :" + hc.ToString()+Environment.NewLine;
+                TextBox_message0.Text += "Hijricalender date :" + sc.GetDayOfMonth(hc) + "/" + sc.GetMonth(hc) + "/" + sc.GetYear(hc) + " " + hc.ToString("HH:mm:ss") + Environment.NewLine;
 
             }
             catch(Exception ss)
@@ -541,7 +542,7 @@ namespace whatslink
                 string password;
                 user = Request.QueryString["user"];
                 password = Request.QueryString["password"];
-                Response.Redirect("Send.aspx/?user=" + user + "&password=" + password, false);
+                Response.Redirect("Send.aspx/?user=" + Uri.EscapeDataString(user ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""), false);
                 HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
             catch (Exception ex)
@@ -640,7 +641,7 @@ namespace whatslink
                 Response.End();
             }
         }
-        private static string UPLOADFOLDER = "Report";
+        private string UPLOADFOLDER = "Report";
         public string DeleteFile(String FileName)
         {
             String outerrorString = "";
@@ -782,7 +783,7 @@ namespace whatslink
                         string sentdate = dr[1].ToString();
                         DateTime sentdat;
                         sentdat = Convert.ToDateTime(sentdate);
-                        string lineappend = phone + "\t" + sentdat.ToString("dd/MM/yyyy HH:mm:ss.ms") + Environment.NewLine;
+                        string lineappend = phone + "\t" + sentdat.ToString("dd/MM/yyyy HH:mm:ss.fff") + Environment.NewLine;
                         File.AppendAllText(filename, lineappend, Encoding.UTF8);
                         count++;
                     }
@@ -791,7 +792,7 @@ namespace whatslink
                 {
 
                     conn.Close();
-                    return;
+                    goto NotExist;
                 }
                 conn.Close();
 
@@ -833,7 +834,7 @@ namespace whatslink
 
                     sqlco.CommandType = CommandType.Text;
                     sqlco.Parameters.AddWithValue("@name", filename);
-                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
                     sqlco.Parameters.AddWithValue("@size", sizefile);
                     sqlco.Parameters.AddWithValue("@count", count);
 
@@ -859,6 +860,7 @@ namespace whatslink
             }
 
             //Not Exist
+            NotExist:
             try
             {
                 int count = 0;
@@ -892,7 +894,7 @@ namespace whatslink
                 {
                     dr.Close();
                     conn.Close();
-                    return;
+                    goto Totals;
                 }
                 dr.Close();
                 conn.Close();
@@ -932,7 +934,7 @@ namespace whatslink
 
                     sqlco.CommandType = CommandType.Text;
                     sqlco.Parameters.AddWithValue("@name", filename);
-                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
                     sqlco.Parameters.AddWithValue("@size", sizefile);
                     sqlco.Parameters.AddWithValue("@count", count);
 
@@ -959,6 +961,7 @@ namespace whatslink
 
 
 
+            Totals:
             try
             {
                 SqlConnection conn = new SqlConnection(connectionstring);
@@ -1045,6 +1048,7 @@ namespace whatslink
             sqlco.Parameters.AddWithValue("@clientid", DropDownListC.SelectedValue);
 
             sqlco.ExecuteNonQuery();
+            conn.Close();
 
 
             conn = new SqlConnection(connectionstring);
@@ -1115,10 +1119,10 @@ namespace whatslink
 
 
             string permission = GridView4.Rows[GridView4.SelectedIndex].Cells[6].Text.Trim();
-            string normalweb = "http://messaging-panel.example/?user=";
-            if (permission!="1") { normalweb = "http://messaging-panel.example/user.aspx?user="; }
+            string normalweb = "https://messaging-panel.example/?user=";
+            if (permission!="1") { normalweb = "https://messaging-panel.example/user.aspx?user="; }
             
-            string t = normalweb +GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim()+ "&password=" + GridView4.Rows[GridView4.SelectedIndex].Cells[4].Text.Trim();
+            string t = normalweb + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[4].Text.Trim()));
 
             TextBox_link.Text = t;
         }
@@ -1540,7 +1544,7 @@ namespace whatslink
             try
             {
                 string pict_uploadFolderURL = "~/upload/";
-                string dd = DateTime.Now.ToString("yyyMMddhhmmss");
+                string dd = DateTime.Now.ToString("yyyMMddHHmmss");
                 if (FileUpload_Picture.HasFile)
                 {
                     fileUrl = "HM" + dd  + ".jpg";
@@ -1684,7 +1688,7 @@ namespace whatslink
                         string sentdate = dr[1].ToString();
                         DateTime sentdat;
                         sentdat = Convert.ToDateTime(sentdate);
-                        string lineappend = phone + "\t" + sentdat.ToString("dd/MM/yyyy HH:mm:ss.ms") + Environment.NewLine;
+                        string lineappend = phone + "\t" + sentdat.ToString("dd/MM/yyyy HH:mm:ss.fff") + Environment.NewLine;
                         File.AppendAllText(filename, lineappend, Encoding.UTF8);
                         
                     }
@@ -1734,7 +1738,7 @@ namespace whatslink
                     sqlco = new SqlCommand(CommandString, conn);
                     sqlco.CommandType = CommandType.Text;
                     sqlco.Parameters.AddWithValue("@name", filename);
-                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
                     sqlco.Parameters.AddWithValue("@size", sizefile);
 
                     sqlco.ExecuteNonQuery();
@@ -2018,7 +2022,7 @@ namespace whatslink
                     sqlco = new SqlCommand(CommandString, conn);
                     sqlco.CommandType = CommandType.Text;
                     sqlco.Parameters.AddWithValue("@name", filename);
-                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.ms"));
+                    sqlco.Parameters.AddWithValue("@date", DateTime.Now.AddHours(10).ToString("MM/dd/yyyy HH:mm:ss.fff"));
                     sqlco.Parameters.AddWithValue("@size", sizefile);
 
                     sqlco.ExecuteNonQuery();

@@ -39,7 +39,7 @@ namespace whatslink
 
 
                             string id = "";
-                            SqlConnection conn = new SqlConnection(connectionstring);
+                            using SqlConnection conn = new SqlConnection(connectionstring);
                             if (conn.State == System.Data.ConnectionState.Open)
                             {
                                 conn.Close();
@@ -68,7 +68,7 @@ namespace whatslink
 
                                 conn.Close();
                                 HttpContext.Current.ApplicationInstance.CompleteRequest();
-                                Response.Redirect("Send.aspx/?pid=" + pid + "&user=" + user + "&password=" + password, false);
+                                Response.Redirect("Send.aspx/?pid=" + Uri.EscapeDataString(pid) + "&user=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(password), false);
                                 return;
                                   
 
@@ -88,7 +88,7 @@ namespace whatslink
 
 
                         string id2 = "";
-                        SqlConnection conn2 = new SqlConnection(connectionstring);
+                        using SqlConnection conn2 = new SqlConnection(connectionstring);
                         if (conn2.State == System.Data.ConnectionState.Open)
                         {
                             conn2.Close();
@@ -160,7 +160,7 @@ namespace whatslink
                 try
                 {
                     string id = "";
-                    SqlConnection conn = new SqlConnection(connectionstring);
+                    using SqlConnection conn = new SqlConnection(connectionstring);
                     if (conn.State == System.Data.ConnectionState.Open)
                     {
                         conn.Close();
@@ -301,7 +301,7 @@ namespace whatslink
             try
             {
                 string result = "";
-                SqlConnection conn = new SqlConnection(connectionstring);
+                using SqlConnection conn = new SqlConnection(connectionstring);
 
                 if (conn.State == System.Data.ConnectionState.Open)
                 {
@@ -337,9 +337,9 @@ namespace whatslink
                 }
                 conn.Close();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Label_clientfromto.Text = ex.Message;
 
             }
         }
@@ -366,7 +366,7 @@ namespace whatslink
               
 
 
-                SqlConnection conn = new SqlConnection(connectionstring);
+                using SqlConnection conn = new SqlConnection(connectionstring);
 
                 if (conn.State == System.Data.ConnectionState.Open)
                 {
@@ -394,9 +394,9 @@ namespace whatslink
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Label_uservalue.Text = ex.Message;
 
             }
 
@@ -420,7 +420,7 @@ namespace whatslink
 
             string UnderID = GridView4.Rows[GridView4.SelectedIndex].Cells[6].Text.Trim();
 
-            string strings = "http://app-site.example/send.aspx?pid=" + HiddenField_userid.Value + "&user=" + GridView4.Rows[GridView4.SelectedIndex].Cells[2].Text.Trim() + "&password=" + GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim() + "";
+            string strings = "https://app-site.example/send.aspx?pid=" + HiddenField_userid.Value + "&user=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[2].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim())) + "";
             TextBox_link.Text = strings;
 
         }
@@ -439,7 +439,7 @@ namespace whatslink
                 string user = Request.QueryString["user"];
                 string password = Request.QueryString["password"];
 
-                Response.Redirect("Send.aspx/?user=" + user + "&password=" + password, false);
+                Response.Redirect("Send.aspx/?user=" + Uri.EscapeDataString(user ?? "") + "&password=" + Uri.EscapeDataString(password ?? ""), false);
                 HttpContext.Current.ApplicationInstance.CompleteRequest();
 
             }

@@ -33,11 +33,17 @@ namespace whatslink.Tests
         {
             long leader = site.User(Unique("lead"), "pw");
             string name = (string)site.Scalar("select [User Name] from Users where ID=@id", ("@id", leader));
-            site.SubUser("panel-sub", "pw", leader, name);
+            site.SubUser("panel-sub", "p&w", leader, name);
             var browser = new Browser();
-            Admin(browser);
+            var page = Admin(browser);
             Assert.Contains("User not Found", browser.Follow(browser.Get($"control.aspx/?user={name}&password=pw")).Text("Label_Error"));
-            Assert.Equal($"/Send.aspx/?pid={leader}&user=panel-sub&password=pw", browser.Get($"control.aspx/?user=panel-sub&password=pw&pid={leader}").Location);
+            Assert.Equal($"/Send.aspx/?pid={leader}&user=panel-sub&password=p%26w", browser.Get($"control.aspx/?user=panel-sub&password=p%26w&pid={leader}").Location);
+
+            // a postback of the panel with no admin signed in does nothing
+            site.Sql("insert into clients([Name]) values('kept')");
+            var refused = new Browser().Post(page, "btn_DeleteAllClients");
+            Assert.StartsWith("/Error.aspx", refused.Location);
+            Assert.Equal(1L, site.Scalar("select count(*) from clients where [Name]='kept'"));
         }
 
         [Fact]
@@ -49,7 +55,7 @@ namespace whatslink.Tests
             var upload = browser.Get("upload.aspx");
             browser.Post(upload, "", null, ("files", file, Encoding.UTF8.GetBytes("201000000001\n201000000002\n\n201000000003\n")));
             Assert.True(File.Exists(Path.Combine(site.Web, "upload", file)));
-            Assert.Equal(1L, site.Scalar("select count(*) from UploadedFile where [File Name]=@f", ("@f", file)));
+            Assert.Matches(@"\.\d{3}$", (string)site.Scalar("select [Uploaded date] from UploadedFile where [File Name]=@f", ("@f", file)));
 
             page = browser.Post(page, "btn_loadfiles");
             Assert.Contains($">{file}</option>", page.Html);
@@ -74,6 +80,35 @@ namespace whatslink.Tests
             var page = browser.Post(browser.Get("upload.aspx"), "", null, ("files", file, Encoding.UTF8.GetBytes("1\n")));
             Assert.Contains("alert('File not support')", page.Html);
             Assert.False(File.Exists(Path.Combine(site.Web, "upload", file)));
+
+            // no admin signed in (none, or a leader): nothing is saved
+            var form = browser.Get("upload.aspx");
+            var leader = new Browser();
+            site.User("uploader", "pw");
+            leader.Get("?user=uploader&password=pw");
+            foreach (var other in new[] { new Browser(), leader })
+            {
+                file = Unique("list") + ".txt";
+                other.Post(form, "", null, ("files", file, Encoding.UTF8.GetBytes("1\n")));
+                Assert.False(File.Exists(Path.Combine(site.Web, "upload", file)));
+            }
+        }
+
+        [Fact]
+        public void UploadsTellWhenTheirRecordFails()
+        {
+            var browser = new Browser();
+            Admin(browser);
+            site.Sql("alter table UploadedFile rename to UploadedFileAway; alter table tb_files rename to tb_filesAway");
+            try
+            {
+                Assert.StartsWith("/Error.aspx", browser.Post(browser.Get("upload.aspx"), "", null, ("files", Unique("list") + ".txt", Encoding.UTF8.GetBytes("1\n"))).Location);
+                Assert.StartsWith("/Error.aspx", browser.Post(browser.Get("UplaoadFiles.aspx?type=picture"), "", null, ("file", "photo.png", new byte[] { 1 })).Location);
+            }
+            finally
+            {
+                site.Sql("alter table UploadedFileAway rename to UploadedFile; alter table tb_filesAway rename to tb_files");
+            }
         }
 
         [Fact]
@@ -88,6 +123,14 @@ namespace whatslink.Tests
             string url = (string)picture[0][0];
             Assert.Matches(@"/uploadFiles/HM\d+\.png$", url);
             Assert.True(File.Exists(Path.Combine(site.Web, "uploadFiles", Path.GetFileName(url))));
+
+            // a second picture within the second is a file of its own; a page is not kept
+            int files = Directory.GetFiles(Path.Combine(site.Web, "uploadFiles")).Length;
+            browser.Post(browser.Get("UplaoadFiles.aspx?type=picture"), "", null, ("file", "photo2.png", new byte[] { 9 }));
+            Assert.Equal(files + 1, Directory.GetFiles(Path.Combine(site.Web, "uploadFiles")).Length);
+            url = (string)site.Scalar("select [Picture] from tb_files");
+            Assert.Contains("alert('File not support')", browser.Post(browser.Get("UplaoadFiles.aspx?type=file"), "", null, ("file", "run.aspx", new byte[] { 1 })).Html);
+            Assert.Equal(files + 1, Directory.GetFiles(Path.Combine(site.Web, "uploadFiles")).Length);
 
             Thread.Sleep(1100);
             browser.Post(browser.Get("UplaoadFiles.aspx?type=video"), "", null, ("file", "clip.mp4", new byte[] { 4, 5 }));
@@ -142,6 +185,9 @@ namespace whatslink.Tests
             Assert.Equal(0L, site.Scalar("select count(*) from tb_temb where [Campaign ID]=42"));
             Assert.False(File.Exists(Path.Combine(site.Web, "uploadFiles", media)));
             Assert.Equal(1L, site.Scalar("select count(*) from PhonesMs"));
+            // a campaign with no leader yet loads under the id entered
+            Assert.Equal("Loaded Count: 2", browser.Post(page, "btn_Addcomp", new() { ["TextBox_from"] = "44", ["TextBox_message"] = "Later" }).Text("Label_Loaded_count"));
+            Assert.Equal(2L, site.Scalar("select count(*) from PhonesMs where [Campaign ID]=44"));
 
             site.Sql("insert into tb_temb([User id],[Campaign ID]) values(@u, 43)", ("@u", leader));
             browser.Post(page, "btn_DeleteAllCampaign");
@@ -156,12 +202,14 @@ namespace whatslink.Tests
             var page = browser.Post(Admin(browser), "Button1");
             string dates = page.Text("TextBox_message0");
             Assert.Contains("now dat :" + DateTime.Now.ToString("MM/dd/yyyy"), dates);
-            Assert.Contains("Hijricalender date :", dates);
+            var hijri = new System.Globalization.HijriCalendar();
+            Assert.Contains($"Hijricalender date :{hijri.GetDayOfMonth(DateTime.Now)}/{hijri.GetMonth(DateTime.Now)}/{hijri.GetYear(DateTime.Now)} ", dates);
 
             var before = Directory.GetFiles(Path.Combine(site.Web, "upload"), "HM*.jpg").ToHashSet();
             browser.Post(page, "Button_Uplaod", null, ("FileUpload_Picture", "me.jpg", new byte[] { 0xFF, 0xD8, 0xFF }));
             var added = Directory.GetFiles(Path.Combine(site.Web, "upload"), "HM*.jpg").Where(f => !before.Contains(f)).ToList();
             Assert.Single(added);
+            Assert.StartsWith("HM" + DateTime.Now.ToString("yyyyMMddHH"), Path.GetFileName(added[0]));
             Assert.Matches(@"HM\d{14}\.jpg$", added[0]);
             File.Delete(added[0]);
         }

@@ -121,10 +121,10 @@ namespace whatslink.Tests
             var page = browser.Post(Admin(browser), "TextBox_search_user", new() { ["TextBox_search_user"] = s.LeaderName });
             Assert.Equal(1, Rows(page, "GridView4"));
             page = browser.Post(page, "GridView4", new() { ["__EVENTARGUMENT"] = "Select$0" });
-            Assert.Equal($"http://messaging-panel.example/user.aspx?user={s.LeaderName}&password=pw", page.Value("TextBox_link"));
+            Assert.Equal($"https://messaging-panel.example/user.aspx?user={s.LeaderName}&password=pw", page.Value("TextBox_link"));
             page = browser.Post(page, "TextBox_search_user", new() { ["TextBox_search_user"] = "admin" });
             page = browser.Post(page, "GridView4", new() { ["__EVENTARGUMENT"] = "Select$0" });
-            Assert.Equal("http://messaging-panel.example/?user=admin&password=admin", page.Value("TextBox_link"));
+            Assert.Equal("https://messaging-panel.example/?user=admin&password=admin", page.Value("TextBox_link"));
         }
 
         [Fact]
@@ -165,7 +165,8 @@ namespace whatslink.Tests
             Assert.EndsWith("NotExist.txt", (string)reports[1][1]);
             Assert.Equal(2L, reports[0][2]);
             string report = File.ReadAllText(Path.Combine(site.Web, "Report", (string)reports[0][1]));
-            Assert.Contains($"2011{s.SubName.Substring(3)}\t01/12/2026 10:20:30", report);
+            Assert.Contains($"2011{s.SubName.Substring(3)}\t01/12/2026 10:20:30.203\n", report);
+            Assert.Matches(@"\.\d{3}$", (string)site.Scalar("select [Report date] from Reports where Id=@i", ("@i", reports[0][0])));
             Assert.Equal("Exist count: 2,\t Not Exist count: 1", page.Text("Label_existandnotCount"));
 
             var download = browser.Post(page, RowButton(page, "GridView3", 0, "LinkButton_download"));
@@ -178,6 +179,13 @@ namespace whatslink.Tests
             browser.Post(page, "btn_delete");
             Assert.Equal(1L, site.Scalar("select count(*) from PhonesMs where [Client ID]=@c", ("@c", s.Client)));
             Assert.Equal(0L, site.Scalar("select [Total Messages sent] from clients where Id=@c", ("@c", s.Client)));
+
+            // a client whose sent phones all do not exist still gets his not-exist report and the totals
+            long other = (long)site.Scalar("insert into clients([Name]) values('nobody') returning Id");
+            site.Sql("insert into PhonesMs([Phones],[Client ID],[Sent],[Campaign ID],[Exist]) values('2050',@c,1,1,0)", ("@c", other));
+            page = browser.Post(browser.Post(Admin(browser), "DropDownListC", new() { ["DropDownListC"] = other.ToString() }), "btn_Getreport");
+            Assert.Equal(1L, site.Scalar("select count(*) from Reports where [Report Name] like 'Reportnobody%NotExist.txt'"));
+            Assert.Equal("Exist count: 2,\t Not Exist count: 1", page.Text("Label_existandnotCount"));
         }
 
         [Fact]

@@ -24,8 +24,8 @@ namespace whatslink.Tests
         public void SignInOpensThePanelOrSendsOn()
         {
             var (id, name, browser, _) = Leader();
-            site.SubUser("s" + name, "spw", id, name);
-            Assert.Equal($"/Send.aspx/?pid={id}&user=s{name}&password=spw", browser.Get($"user.aspx?user=s{name}&password=spw&pid={id}").Location);
+            site.SubUser("s" + name, "s&pw", id, name);
+            Assert.Equal($"/Send.aspx/?pid={id}&user=s{name}&password=s%26pw", browser.Get($"user.aspx?user=s{name}&password=s%26pw&pid={id}").Location);
             Assert.Contains("User not Found", browser.Follow(browser.Get($"user.aspx?user={name}&password=bad")).Text("Label_Error"));
             Assert.Contains("User not Found", browser.Follow(browser.Get($"user.aspx?user=s{name}&password=spw&pid={id + 1}")).Text("Label_Error"));
         }
@@ -58,14 +58,14 @@ namespace whatslink.Tests
         {
             var (id, name, browser, page) = Leader();
             site.SubUser("a" + name, "pa", id, name);
-            site.SubUser("b" + name, "pb", id, name);
+            site.SubUser("b" + name, "p&b", id, name);
             site.SubUser("c" + name, "pc", 1, "admin");
             page = browser.Get($"user.aspx?user={name}&password=pw");
             Assert.Equal(2, Regex.Matches(page.Html, "Select\\$").Count);
             page = browser.Post(page, "TextBox_search_user", new() { ["TextBox_search_user"] = "b" + name });
             Assert.Single(Regex.Matches(page.Html, "Select\\$"));
             page = browser.Post(page, "GridView4", new() { ["__EVENTARGUMENT"] = "Select$0" });
-            Assert.Equal($"http://app-site.example/send.aspx?pid={id}&user=b{name}&password=pb", page.Value("TextBox_link"));
+            Assert.Equal($"https://app-site.example/send.aspx?pid={id}&user=b{name}&password=p%26b", page.Value("TextBox_link"));
         }
 
         [Fact]
@@ -96,6 +96,9 @@ namespace whatslink.Tests
         {
             var (_, name, browser, page) = Leader();
             Assert.Equal($"/Send.aspx/?user={name}&password=pw", browser.Post(page, "btn_send").Location);
+            site.User("x" + name, "p&w");
+            page = browser.Get($"user.aspx?user=x{name}&password=p%26w");
+            Assert.Equal($"/Send.aspx/?user=x{name}&password=p%26w", browser.Post(page, "btn_send").Location);
         }
     }
 }
