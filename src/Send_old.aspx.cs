@@ -65,7 +65,7 @@ namespace whatslink
             value1 = cmd.ExecuteNonQuery();
             con.Close();
             long sentcount = 0;
-        
+            
 
             //get all time sent count
             sentcount = 0;
@@ -92,7 +92,7 @@ namespace whatslink
                 }
 
             }
-        
+            
             con.Close();
 
             con = new SqlConnection(connectionstring2);
@@ -144,7 +144,7 @@ namespace whatslink
             con.Close();
 
 
-        
+            
             con = new SqlConnection(connectionstring2);
             if (con.State == System.Data.ConnectionState.Open)
             {
@@ -188,7 +188,7 @@ namespace whatslink
                 }
                 con.Close();
 
-            
+                
                 con = new SqlConnection(connectionstring2);
                 if (con.State == System.Data.ConnectionState.Open)
                 {
@@ -202,7 +202,7 @@ namespace whatslink
                 cmd.ExecuteNonQuery();
                 con.Close();
             }
-        
+            
             try
             {
                 //update
@@ -260,12 +260,12 @@ namespace whatslink
                 con.Close();
                 HttpContext.Current.ApplicationInstance.CompleteRequest();
             }
-        
+            
             catch (Exception ex)
             {
                 throw;
             }
-        
+            
             return resut;
             }
             finally

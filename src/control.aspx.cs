@@ -168,7 +168,7 @@ namespace whatslink
             catch (Exception ex2) when (!(ex2 is System.Threading.ThreadAbortException))
             {
                 HttpContext.Current.ApplicationInstance.CompleteRequest();
-                Response.Redirect("Error.aspx?error=" + ex2.Message, true);
+                Response.Redirect("Error.aspx?error=" + Uri.EscapeDataString(ex2.Message), true);
 
             }
 
