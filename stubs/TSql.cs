@@ -1,4 +1,4 @@
-// Stand-in for SQL Server, part two: turns the T-SQL that whatslink sends into SQLite's dialect.
+// Stand-in for SQL Server: turns the T-SQL that whatslink sends into SQLite's dialect.
 // Only what the project writes is translated: TOP, NEWID(), N'..', 'true'/'false', string '+',
 // IF (select ..) = n .. ELSE .., and IDENTITY / (MAX) in the schema.
 using System.Text;

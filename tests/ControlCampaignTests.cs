@@ -4,7 +4,7 @@ using Xunit;
 
 namespace whatslink.Tests
 {
-    /// <summary>control.aspx, part one (J4–J11) and the upload pages (J34, J35).</summary>
+    /// <summary>control.aspx: sign-in, phone lists, campaigns, the date check and the picture upload; and the upload pages.</summary>
     [Collection("site")]
     public class ControlCampaignTests
     {

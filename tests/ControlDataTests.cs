@@ -3,7 +3,7 @@ using Xunit;
 
 namespace whatslink.Tests
 {
-    /// <summary>control.aspx, part two: users, clients, reports and exports (J12–J21).</summary>
+    /// <summary>control.aspx: users, clients, reports and exports.</summary>
     [Collection("site")]
     public class ControlDataTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace whatslink.Tests
 {
-    /// <summary>user.aspx, the leader's panel (J22–J27).</summary>
+    /// <summary>user.aspx, the leader's panel.</summary>
     [Collection("site")]
     public class LeaderPanelTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace whatslink.Tests
 {
-    /// <summary>Send.aspx (J28–J31), Send_old.aspx (J32, J33) and the older sender of default.aspx (J2).</summary>
+    /// <summary>Send.aspx, Send_old.aspx and the older sender of default.aspx.</summary>
     [Collection("site")]
     public class SendTests
     {

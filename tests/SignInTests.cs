@@ -3,7 +3,7 @@ using Xunit;
 
 namespace whatslink.Tests
 {
-    /// <summary>J1, the sign-in router of default.aspx, and J3, the error page.</summary>
+    /// <summary>The sign-in router of default.aspx, and the error page.</summary>
     [Collection("site")]
     public class SignInTests
     {
