@@ -105,7 +105,7 @@ namespace whatslink
                             string user1 = dr[1].ToString();
                             string password1 = dr[2].ToString();
                             HiddenField_userid.Value = userid;
-                            HiddenField_parent.Value= (0).ToString();
+                            HiddenField_parent.Value= "0";
                             HiddenField_ufullname.Value = dr[5].ToString();
                             if (user != user1 || password != password1)
                             {
@@ -472,12 +472,12 @@ namespace whatslink
             if(!HiddenField_pid.Value.Equals("0"))
             {
                
-                double up =(double)count * (double)(0.0285);
+                double up = count * 0.0285;
                 ButtonInfo.Text = String.Format("Parent Id: {0}\nParent User: {1}\nUser Id: {2}\nFull Name: {3}\nMessages Count: {4}\nPrice: {5} EGP", HiddenField_pid.Value,HiddenField_parent.Value, HiddenField_userid.Value, HiddenField_ufullname.Value, count, Math.Round(up,2));
             }
             else
             {
-                double up = (double)count * (double)(0.035);
+                double up = count * 0.035;
                 ButtonInfo.Text = String.Format("User Id: {0}\nFull Name: {1}\nMessages Count: {2}\nPrice: {3} EGP", HiddenField_userid.Value,  HiddenField_ufullname.Value, count, Math.Round(up, 2));
 
             }

@@ -421,13 +421,13 @@ namespace whatslink
             if (!HiddenField_pid.Value.Equals("0"))
             {
                 //get priceperone
-                Double pricesm = (double)messagecount * 0.0285;
+                Double pricesm = messagecount * 0.0285;
                 ButtonInfo.Text = String.Format("Parent Id: {0}\nParent User: {1}\nUser Id: {2}\nFull Name: {3}\nMessages Count: {4}\nPrice: {5} EGP", HiddenField_pid.Value, HiddenField_parent.Value, HiddenField_userid.Value, HiddenField_ufullname.Value, messagecount, Math.Round(pricesm, 2));
             }
             else
             {
                 //get priceperone
-                Double pricesm = (double)messagecount * 0.035;
+                Double pricesm = messagecount * 0.035;
                 ButtonInfo.Text = String.Format("User Id: {0}\nFull Name: {1}\nMessages Count: {2}\nPrice: {3} EGP", HiddenField_userid.Value, HiddenField_ufullname.Value, messagecount, Math.Round(pricesm, 2));
             }
             
@@ -675,13 +675,13 @@ namespace whatslink
                     if (!HiddenField_pid.Value.Equals("0"))
                     {
                         //get priceperone
-                        Double pricesm = (double)sentcount * 0.0285;
+                        Double pricesm = sentcount * 0.0285;
                         ButtonInfo.Text = String.Format("Parent Id: {0}\nParent User: {1}\nUser Id: {2}\nFull Name: {3}\nMessages Count: {4}\nPrice: {5} EGP", HiddenField_pid.Value, HiddenField_parent.Value, HiddenField_userid.Value, HiddenField_ufullname.Value, sentcount, Math.Round(pricesm, 2));
                     }
                     else
                     {
                         //get priceperone
-                        Double pricesm = (double)sentcount * 0.035;
+                        Double pricesm = sentcount * 0.035;
                         ButtonInfo.Text = String.Format("User Id: {0}\nFull Name: {1}\nMessages Count: {2}\nPrice: {3} EGP", HiddenField_userid.Value, HiddenField_ufullname.Value, sentcount, Math.Round(pricesm, 2));
                     }
                     ButtonInfo.Visible = (true);

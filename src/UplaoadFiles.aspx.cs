@@ -86,8 +86,7 @@ namespace whatslink
                 string size = "0 bytes";
                 if(count / 1024 / 1024 >= 1)
                 {
-                    double size_d = Math.Round(count / 1024 / 1024, 2);
-                    size = size_d.ToString() + " Mb";
+                    size = Math.Round(count / 1024 / 1024, 2).ToString() + " Mb";
                 }
                 else if(count / 1024 >= 1)
                 {
@@ -141,9 +140,8 @@ namespace whatslink
                     }
                     connection.Open();
                     filename = filename.Replace("'", "''");
-                    string querystring = querymessag;
 
-                    SqlCommand command = new SqlCommand(querystring, connection);
+                    SqlCommand command = new SqlCommand(querymessag, connection);
                     command.CommandType = System.Data.CommandType.Text;
                     command.Parameters.AddWithValue("@url", absoluet);
 

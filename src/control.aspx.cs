@@ -1122,9 +1122,7 @@ namespace whatslink
             string normalweb = "https://messaging-panel.example/?user=";
             if (permission!="1") { normalweb = "https://messaging-panel.example/user.aspx?user="; }
             
-            string t = normalweb + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[4].Text.Trim()));
-
-            TextBox_link.Text = t;
+            TextBox_link.Text = normalweb + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[4].Text.Trim()));
         }
 
         protected void btn_AddUser0_Click(object sender, EventArgs e)

@@ -86,21 +86,16 @@ namespace whatslink
                 string FileSizer = "0 bytes";
                 if (FileSize / 1024 / 1024 >= 1)
                 {
-                    double d = Math.Round((FileSize / 1024.00 / 1024.00), 2); // megabytes
-                    FileSizer = d.ToString() + " Mb";
+                    FileSizer = Math.Round((FileSize / 1024.00 / 1024.00), 2).ToString() + " Mb"; // megabytes
                 }
 
                 else if (FileSize / 1024 >= 1)
                 {
-                    double d = Math.Round((FileSize / 1024.00), 2);
-
-                    FileSizer = d.ToString() + " Kb";
+                    FileSizer = Math.Round((FileSize / 1024.00), 2).ToString() + " Kb";
                 }
                 else
                 {
-                    double d = ((FileSize)); 
-
-                    FileSizer = d.ToString() + " Bytes";
+                    FileSizer = FileSize.ToString() + " Bytes";
 
                 }
 

@@ -418,10 +418,7 @@ namespace whatslink
 
             HiddenField_link.Value = GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim() + "," + GridView4.Rows[GridView4.SelectedIndex].Cells[4].Text.Trim() + "," + GridView4.Rows[GridView4.SelectedIndex].Cells[6].Text.Trim();
 
-            string UnderID = GridView4.Rows[GridView4.SelectedIndex].Cells[6].Text.Trim();
-
-            string strings = "https://app-site.example/send.aspx?pid=" + HiddenField_userid.Value + "&user=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[2].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim())) + "";
-            TextBox_link.Text = strings;
+            TextBox_link.Text = "https://app-site.example/send.aspx?pid=" + HiddenField_userid.Value + "&user=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[2].Text.Trim())) + "&password=" + Uri.EscapeDataString(HttpUtility.HtmlDecode(GridView4.Rows[GridView4.SelectedIndex].Cells[3].Text.Trim()));
 
         }
 
