@@ -333,13 +333,13 @@ namespace whatslink
                     }
                     connection.Open();
                     string[] camps = HiddenField_compid.Value.Split(',');
-                    string riso = "@camp0";
+                    string campidvalue = "@camp0";
                     for (int i = 1; i < camps.Length; i++)
                     {
-                        riso += " or [Campaign ID]=@camp" + i;
+                        campidvalue += " or [Campaign ID]=@camp" + i;
                     }
                     // get ragom
-                    string querystring = "select [int],[Phones],[Message],[Client ID] from [PhonesMs] where [int] in (select top 1 [int] from [PhonesMs] where ([Campaign ID]=" + riso + ") and [Sent]=0 and [Bind]=0 order by newid()) ;";
+                    string querystring = "select [int],[Phones],[Message],[Client ID] from [PhonesMs] where [int] in (select top 1 [int] from [PhonesMs] where ([Campaign ID]=" + campidvalue + ") and [Sent]=0 and [Bind]=0 order by newid()) ;";
                     SqlCommand command = new SqlCommand(querystring, connection);
                     command.CommandType = System.Data.CommandType.Text;
                     for (int i = 0; i < camps.Length; i++)
@@ -383,7 +383,7 @@ namespace whatslink
                         }
                         connection.Open();
 
-                        querystring = "update [PhonesMs] set [Bind]=0 where [Bind]=1 and ([Campaign ID]=" + riso + ");";
+                        querystring = "update [PhonesMs] set [Bind]=0 where [Bind]=1 and ([Campaign ID]=" + campidvalue + ");";
                         command = new SqlCommand(querystring, connection);
                         command.CommandType = System.Data.CommandType.Text;
                         for (int i = 0; i < camps.Length; i++)
@@ -755,13 +755,13 @@ namespace whatslink
                 }
                 connection.Open();
                 string[] camps = idhm1.Split(',');
-                string riso = "@camp0";
+                string campidvalue = "@camp0";
                 for(int i=1; i<camps.Length; i++)
                 {
-                    riso += " or [Campaign ID]=@camp" + i;
+                    campidvalue += " or [Campaign ID]=@camp" + i;
                 }
                 // get ragom
-                string querystring = "select [int],[Phones],[Message],[Client ID] from [PhonesMs] where [int] in (select top 1 [int] from [PhonesMs] where ([Campaign ID]=" + riso + ") and [Sent]=0 and [Bind]=0 order by newid()) ;";
+                string querystring = "select [int],[Phones],[Message],[Client ID] from [PhonesMs] where [int] in (select top 1 [int] from [PhonesMs] where ([Campaign ID]=" + campidvalue + ") and [Sent]=0 and [Bind]=0 order by newid()) ;";
                 SqlCommand command = new SqlCommand(querystring, connection);
                 command.CommandType = System.Data.CommandType.Text;
                 for (int i = 0; i < camps.Length; i++)

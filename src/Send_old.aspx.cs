@@ -245,8 +245,8 @@ namespace whatslink
                     phonenu1 = phonenu1.Replace(" ", "");
                     resut[1] = phonenu1;
                     resut[2] = message1;
-                    string massage3 = "https://api.whatsapp.com/send/?phone=" + phonenu1 + "&text=" + userid_tosend +" " + Uri.EscapeDataString(message1);
-                    resut[3] = massage3;
+                    string url = "https://api.whatsapp.com/send/?phone=" + phonenu1 + "&text=" + userid_tosend +" " + Uri.EscapeDataString(message1);
+                    resut[3] = url;
                     resut[4] = client2;
                 }
                 else
@@ -388,8 +388,8 @@ namespace whatslink
                     TextBox_message.Text = message1;
                     HiddenField_message.Value = message1;
                     HiddenField_clientid.Value = client2;
-                    string massage2 = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + HiddenField_userid.Value + " " + Uri.EscapeDataString(HiddenField_message.Value=message1);
-                    sendbtn.HRef = massage2;
+                    string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + HiddenField_userid.Value + " " + Uri.EscapeDataString(HiddenField_message.Value=message1);
+                    sendbtn.HRef = url;
                 }
                 else
                 {
@@ -643,7 +643,7 @@ namespace whatslink
                     campidvalue = campidvalue + " or [Campaign ID]=@camp" + i;
                 }
 
-                string massage2 = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + userid_tosend + " " + Uri.EscapeDataString(message1);
+                string url = "https://api.whatsapp.com/send/?phone=" + Label_phon.Text + "&text=" + userid_tosend + " " + Uri.EscapeDataString(message1);
                 str = "select [int],[Phones],[Message],[Client ID] from [PhonesMs] where [int] in (select top 1 [int] from [PhonesMs] where ([Campaign ID]=" + campidvalue + ") and [Sent]=0 order by newid()) ;";
                 cmd = new SqlCommand(str, con);
                 cmd.CommandType = System.Data.CommandType.Text;
@@ -685,14 +685,14 @@ namespace whatslink
                         ButtonInfo.Text = String.Format("User Id: {0}\nFull Name: {1}\nMessages Count: {2}\nPrice: {3} EGP", HiddenField_userid.Value, HiddenField_ufullname.Value, sentcount, Math.Round(pricesm, 2));
                     }
                     ButtonInfo.Visible = (true);
-                    Response.Redirect(massage2);
+                    Response.Redirect(url);
                     return;
                 }
                 con.Close();
                 Timer1.Enabled = true;
                 Label_phon.Visible = (true);
                 Buttonsend.Visible = (false);
-                Response.Redirect(massage2);
+                Response.Redirect(url);
             }
 
             catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))

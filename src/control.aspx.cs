@@ -234,7 +234,7 @@ namespace whatslink
             DropDownList2.DataBind();
 
             DropDownList2_SelectedIndexChanged(sender, e);
-            int a = 0;
+            int comp = 0;
             try
             {
                 SqlConnection conn = new SqlConnection(connectionstring);
@@ -257,7 +257,7 @@ namespace whatslink
                     dr.Read();
 
 
-                    a = int.Parse(dr[0].ToString());
+                    comp = int.Parse(dr[0].ToString());
                 }
                 else
                 {
@@ -275,9 +275,9 @@ namespace whatslink
 
             }
 
-            a = a + 1;
-            TextBox_from.Text = a.ToString();
-            TextBox_to.Text = DropDownList2.SelectedItem?.ToString() + "_" + a.ToString();
+            comp = comp + 1;
+            TextBox_from.Text = comp.ToString();
+            TextBox_to.Text = DropDownList2.SelectedItem?.ToString() + "_" + comp.ToString();
 
 
         }
